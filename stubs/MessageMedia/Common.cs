@@ -35,11 +35,8 @@ namespace MessageMedia.Common
 
     public class Settings
     {
-        private Logger _logger = new Logger(null);
-        private ProxySettings _proxy = new ProxySettings();
-
-        public Logger Logger { set { _logger = value; } get { return _logger; } }
-        public ProxySettings Proxy { set { _proxy = value; } get { return _proxy; } }
+        public Logger Logger { set; get; } = new Logger(null);
+        public ProxySettings Proxy { set; get; } = new ProxySettings();
     }
 }
 

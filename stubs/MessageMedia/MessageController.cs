@@ -15,13 +15,9 @@ namespace MessageMedia.Messaging
 {
     public static class MessageController
     {
-        private static Account _userAccount = new Account();
-        private static Settings _settings = new Settings();
-        private static List<MessageOut> _outbox = new List<MessageOut>();
-
-        public static Account UserAccount { set { _userAccount = value; } get { return _userAccount; } }
-        public static Settings Settings { set { _settings = value; } get { return _settings; } }
-        public static List<MessageOut> Outbox { get { return _outbox; } }
+        public static Account UserAccount { set; get; } = new Account();
+        public static Settings Settings { set; get; } = new Settings();
+        public static List<MessageOut> Outbox { get; } = new List<MessageOut>();
 
         public static event CheckRepliesCompleteEventHandler CheckRepliesComplete;
         public static event CheckCreditCompleteEventHandler CheckCreditComplete;
