@@ -41,6 +41,7 @@ namespace Example
             MessageController.CheckCredit();
             Console.WriteLine("Credits after CheckCredit: {0}", sms.MessageCredits);
             Console.WriteLine("Log file: {0}", log);
+            sms.Dispose();
         }
     }
 }

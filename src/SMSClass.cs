@@ -96,9 +96,9 @@ namespace Talmevik.Common
                             // that record shows the failure.
                             obj.FailToSend = true;
                             ret = -1;
-                            // Only marks a saved record as failed when an ID greater than zero was
-                            // returned for it.
-                            if (UpdateSMSStatus != null && type != string.Empty && iDMessage > 0)
+                            // Only marks a saved record as failed: SaveSMS must have returned an ID
+                            // greater than zero for it.
+                            if (UpdateSMSStatus != null && SaveSMS != null && type != string.Empty && iDMessage > 0)
                                 UpdateSMSStatus(iDMessage, false);
                         }
                     }
@@ -147,9 +147,7 @@ namespace Talmevik.Common
 
         public bool CanSMS()
         {
-            // A null username counts as set here, unlike ValidateConnectionDetails, which rejects
-            // both null and empty.
-            bool canSMS = UserName != "";
+            bool canSMS = !string.IsNullOrEmpty(UserName);
             if (!canSMS)
             {
                 var msg = "Please go to Settings - Global Options - Email/SMS then setup a SMS account.";

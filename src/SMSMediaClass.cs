@@ -14,7 +14,7 @@ namespace Talmevik.Common
     /// Sends text or voice messages through the MessageMedia controller, keeps a list of sent
     /// messages for delivery reports, and keeps the last outcome in MessageSentLog.
     /// </summary>
-    public class SMSMediaClass : SMSClass
+    public class SMSMediaClass : SMSClass, IDisposable
     {
         #region Properties
 
@@ -61,8 +61,8 @@ namespace Talmevik.Common
         /// </summary>
         public SMSMediaClass()
         {
-            // The controller's account and events are shared, so each new instance subscribes its
-            // handlers again.
+            // The controller's account and events are shared: each new instance subscribes its
+            // handlers, and Dispose releases them.
             MessageController.UserAccount.Country = Countries.Australia;
 
             Logger.Verbosity =LogVerbosity.All ;
@@ -74,6 +74,20 @@ namespace Talmevik.Common
             MessageController.ConfirmRepliesComplete +=
                 new ConfirmRepliesCompleteEventHandler(MessageController_ConfirmRepliesComplete);
             MessageController.ErrorThrown += new ErrorThrownEventHandler(MessageController_ErrorThrown);
+        }
+
+        /// <summary>
+        /// Releases this instance's handlers from the controller's shared events.
+        /// </summary>
+        public void Dispose()
+        {
+            MessageController.CheckRepliesComplete -=
+                new CheckRepliesCompleteEventHandler(MessageController_CheckRepliesComplete);
+            MessageController.CheckCreditComplete -=
+                new CheckCreditCompleteEventHandler(MessageController_CheckCreditComplete);
+            MessageController.ConfirmRepliesComplete -=
+                new ConfirmRepliesCompleteEventHandler(MessageController_ConfirmRepliesComplete);
+            MessageController.ErrorThrown -= new ErrorThrownEventHandler(MessageController_ErrorThrown);
         }
 
         private void UpdateSentItemsDeliveryStatus(MessageList deliveryReports)
