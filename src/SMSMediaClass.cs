@@ -104,9 +104,9 @@ namespace Talmevik.Common
             }
         }
 
-        private bool ValidateMessageDetails(string moblie, string msg)
+        private bool ValidateMessageDetails(string mobile, string msg)
         {
-            if (string.IsNullOrEmpty(moblie))
+            if (string.IsNullOrEmpty(mobile))
             {
                 MessageSentLog = "Empty mobile phone number";
                 if (ShowMessage)
@@ -269,15 +269,15 @@ namespace Talmevik.Common
         /// <summary>
         /// add to outbox
         /// </summary>
-        public bool AddToOutbox(string moblie, string msg)
+        public bool AddToOutbox(string mobile, string msg)
         {
-            return AddToOutbox(moblie, msg, 0);
+            return AddToOutbox(mobile, msg, 0);
         }
-        public bool AddToOutbox(string moblie, string msg, int messageID)
+        public bool AddToOutbox(string mobile, string msg, int messageID)
         {
             // The non-short-circuit & runs both checks, so with ShowMessage on, both problems can
             // be shown at once.
-            if (ValidateConnectionDetails() & ValidateMessageDetails(moblie, msg))
+            if (ValidateConnectionDetails() & ValidateMessageDetails(mobile, msg))
             {
                 CollectFormData();
             }
@@ -286,7 +286,7 @@ namespace Talmevik.Common
             MessageOut newMessage;
             string validPhoneNumber;
             // Check if a valid landline or mobile number was specified
-            PhoneNumberValidity validFormat = MessageController.PhoneNumberIsValid(moblie, out validPhoneNumber);
+            PhoneNumberValidity validFormat = MessageController.PhoneNumberIsValid(mobile, out validPhoneNumber);
 
 
             // SMS accepts only numbers reported as valid or mobile; voice also accepts landlines.
@@ -341,11 +341,11 @@ namespace Talmevik.Common
         /// <summary>
         /// send sms
         /// </summary>
-        public override long SendSMS(string moblie, string msg, int messageID = 1)
+        public override long SendSMS(string mobile, string msg, int messageID = 1)
         {
             // Returns -1 without sending when validation fails; otherwise it returns 1 or -1 from
             // the send.
-            bool valid = AddToOutbox(moblie, msg, messageID);
+            bool valid = AddToOutbox(mobile, msg, messageID);
             long iSendStatus = -1;
 
             // if message success then start sending message
