@@ -83,10 +83,10 @@ namespace Talmevik.Common
                     {
                         // Falls back to 1 when no record is saved, so the gateway still gets a
                         // message ID.
-                        int iDMessage = 1;
+                        int messageID = 1;
                         if (SaveSMS != null && type != string.Empty && obj != null)
-                            iDMessage = SaveSMS(aPhone, aMessage, 0, obj.ObjectGUID, obj.PatientGUID, type);
-                        ret = SendSMS(aPhone, aMessage, iDMessage);
+                            messageID = SaveSMS(aPhone, aMessage, 0, obj.ObjectGUID, obj.PatientGUID, type);
+                        ret = SendSMS(aPhone, aMessage, messageID);
                         if (ret >= 0)
                             System.Windows.Forms.MessageBox.Show("SMS message is sent.", "Information",
                               System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
@@ -98,8 +98,8 @@ namespace Talmevik.Common
                             ret = -1;
                             // Only marks a saved record as failed: SaveSMS must have returned an ID
                             // greater than zero for it.
-                            if (UpdateSMSStatus != null && SaveSMS != null && type != string.Empty && iDMessage > 0)
-                                UpdateSMSStatus(iDMessage, false);
+                            if (UpdateSMSStatus != null && SaveSMS != null && type != string.Empty && messageID > 0)
+                                UpdateSMSStatus(messageID, false);
                         }
                     }
                     // Runs for immediate sends as well, so every confirmed send is also written
