@@ -236,10 +236,9 @@ namespace Talmevik.Common
             bool accountDetailsOk = false;
             try
             {
-                var account = MessageController.UserAccount;
                 // Account details are checked after the network check passes, so a login failure
                 // here means the credentials were rejected.
-                accountDetailsOk = MessageController.TestAccount(account, proxySettings);
+                accountDetailsOk = MessageController.TestAccount(MessageController.UserAccount, proxySettings);
             }
             catch (Exception ex)
             {
